@@ -7,7 +7,7 @@ using System.Windows.Forms;
 
 partial class MainClass
 {
-	static Produire.ScriptEngine se;
+	static Produire.ScriptEngine engine;
 	public static Dictionary<string,Assembly> list;
 	
 	static MainClass()
@@ -86,8 +86,7 @@ partial class MainClass
 		Produire.ScriptEngine.SetMessageNotifierName( "Produire.CoreLibrary.WinFormMessageNotifier, Produire.WinControl, Version=1.0.0.0, Culture=neutral, PublicKeyToken=cdfd51753ea89a11" );
 		
 		
-		se = new Produire.ScriptEngine();
-		Produire.ScriptEngine engine = se;
+		engine = new Produire.ScriptEngine();
 		engine.ApplicationArguments = args;
 		engine.SetInvokeControl();
 		
