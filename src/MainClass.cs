@@ -17,7 +17,7 @@ partial class MainClass
 
 		// This is hooked before the embedded loads, so failures raised by later code reach the
 		// handler.
-		AppDomain.CurrentDomain.UnhandledException += new System.UnhandledExceptionEventHandler( HandleException );
+		AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler( HandleException );
 		Assembly asLib;
 		asLib = Assembly.Load( ( byte [] )rm.GetObject( "utopiat.Host, Version=0.1.0.0, Culture=neutral, PublicKeyToken=cdfd51753ea89a11" ) );
 		list[ asLib.FullName ] = asLib;
@@ -36,7 +36,7 @@ partial class MainClass
 
 		// The handler is attached only after the seven libraries are stored, so the lookups it
 		// serves find them already in the list.
-		AppDomain.CurrentDomain.AssemblyResolve += new System.ResolveEventHandler( Resolve );
+		AppDomain.CurrentDomain.AssemblyResolve += new ResolveEventHandler( Resolve );
 	}
 	
 	
@@ -67,7 +67,7 @@ partial class MainClass
 		
 		// Removing a new delegate instance still detaches the handler, because delegates compare
 		// equal by target and method.
-		AppDomain.CurrentDomain.AssemblyResolve -= new System.ResolveEventHandler( Resolve );
+		AppDomain.CurrentDomain.AssemblyResolve -= new ResolveEventHandler( Resolve );
 		Produire.TypeModel.PluginManager.LoadBaseLibrary();
 		Produire.TypeModel.PluginManager pm = new Produire.TypeModel.PluginManager();
 		// These keys must equal the FullName strings stored by the static constructor, or the
@@ -80,7 +80,7 @@ partial class MainClass
 		pm.LoadAsStandard( list[ "Produire.WMP, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null" ], "Produire.WMP.dll" );
 		pm.LoadAsStandard( list[ "Produire.PGraphics, Version=1.0.0.0, Culture=neutral, PublicKeyToken=cdfd51753ea89a11" ], "Produire.PGraphics.dll" );
 
-		Assembly assembly = System.Reflection.Assembly.GetEntryAssembly();
+		Assembly assembly = Assembly.GetEntryAssembly();
 		
 		// The notifier name is set before the engine is constructed.
 		Produire.ScriptEngine.SetMessageNotifierName( "Produire.CoreLibrary.WinFormMessageNotifier, Produire.WinControl, Version=1.0.0.0, Culture=neutral, PublicKeyToken=cdfd51753ea89a11" );
